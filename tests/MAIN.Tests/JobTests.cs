@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Xml.Linq;
-using MAIN;
 using Microsoft.Phone.Controls;
 using Xunit;
 
