@@ -9,7 +9,6 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using Microsoft.Phone.Tasks;
 using System.Xml.Linq;
-using System.IO.IsolatedStorage;
 using System.Windows.Resources;
 
 using System.Windows.Controls.Primitives;
