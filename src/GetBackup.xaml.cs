@@ -17,9 +17,7 @@ namespace MAIN
         private void button1_Click(object sender, RoutedEventArgs e)
         {
             string content;
-            IsolatedStorageFile nfs=IsolatedStorageFile.GetUserStoreForApplication();
-            
-            using(IsolatedStorageFile isf=nfs)
+            using(IsolatedStorageFile isf=IsolatedStorageFile.GetUserStoreForApplication())
             {
                 try
                 {

@@ -30,7 +30,6 @@ namespace MAIN
                 //使用LINQ to XML 和 LINQ to IsolatedStorageFile读取数据
                 using (IsolatedStorageFile ourFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    System.DateTime DT1 = System.DateTime.Now;
                     IsolatedStorageFileStream Stream = ourFile.OpenFile("/pridavia.xml", System.IO.FileMode.OpenOrCreate);//打开文件
                     XDocument xd = XDocument.Load(Stream);//将其加载到XDocument里面                                
                     Stream.Close();//关闭文件

@@ -20,7 +20,6 @@ namespace MAIN
     public partial class PanoramaPage1 : PhoneApplicationPage
     {
         TouchPoint tp = new TouchPoint();
-        TouchPoint tp2 = new TouchPoint();
         public PanoramaPage1()
         {            
             InitializeComponent();
@@ -75,7 +74,6 @@ namespace MAIN
                 //使用LINQ to XML 和 LINQ to IsolatedStorageFile读取数据
                 using (IsolatedStorageFile ourFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    System.DateTime DT1 = System.DateTime.Now;
                     IsolatedStorageFileStream Stream = ourFile.OpenFile("/pridavia.xml", System.IO.FileMode.OpenOrCreate);//打开文件
                     XDocument xd = XDocument.Load(Stream);//将其加载到XDocument里面                                
                     Stream.Close();//关闭文件
@@ -235,7 +233,6 @@ namespace MAIN
                 //使用LINQ to XML 和 LINQ to IsolatedStorageFile读取数据
                 using (IsolatedStorageFile ourFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    System.DateTime DT1 = System.DateTime.Now;
                     IsolatedStorageFileStream Stream = ourFile.OpenFile("/pridavia.xml", System.IO.FileMode.OpenOrCreate);//打开文件
                     XDocument xd = XDocument.Load(Stream);//将其加载到XDocument里面                                
                     Stream.Close();//关闭文件
