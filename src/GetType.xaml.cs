@@ -37,7 +37,7 @@ namespace MAIN
                     var IDs = from note in xd.Descendants("TYPES") orderby (string)note.Attribute("PID") select note;
                     foreach (var ID in IDs)
                     {                   
-                        listBox1.Items.Add(ID.Attribute("PID").Value.ToString());                    
+                        listBox1.Items.Add(ID.Attribute("PID").Value);                    
                     }
 
                     Stream.Close();

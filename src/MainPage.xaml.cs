@@ -82,7 +82,7 @@ namespace MAIN
                     foreach (var ID in IDs)
                     {
                         i = i + 1;
-                        listBox1.Items.Add(new ItemViewModel() { Line4="Yellow",LineOne = ID.Element("title").Value.ToString(), LineTwo = ID.Parent.Attribute("PID").Value.ToString() + "    " + ID.Element("date").Value.ToString(),
+                        listBox1.Items.Add(new ItemViewModel() { Line4="Yellow",LineOne = ID.Element("title").Value, LineTwo = ID.Parent.Attribute("PID").Value + "    " + ID.Element("date").Value,
                             LineThree = (string)ID.Attribute("TID") });
                     }
                     App.g_ID = "";
@@ -148,10 +148,10 @@ namespace MAIN
                 try
                 {
                     var ID = xl.getrow(App.g_ID);
-                    App.g_Title = ID.Element("title").Value.ToString();
-                    App.g_Text = ID.Element("text").Value.ToString();
-                    App.g_Date = ID.Element("date").Value.ToString();
-                    App.g_Type = ID.Parent.Attribute("PID").Value.ToString();
+                    App.g_Title = ID.Element("title").Value;
+                    App.g_Text = ID.Element("text").Value;
+                    App.g_Date = ID.Element("date").Value;
+                    App.g_Type = ID.Parent.Attribute("PID").Value;
                 
                 }
                 catch { }
@@ -248,7 +248,7 @@ namespace MAIN
                     }
                     foreach (XElement ID in IDs)
                     {
-                        listBox1.Items.Add(new ItemViewModel() { Line4="Yellow",LineOne = ID.Element("title").Value.ToString(), LineTwo = ID.Parent.Attribute("PID").Value.ToString() + "    " + ID.Element("date").Value.ToString(), LineThree = (string)ID.Attribute("TID") });
+                        listBox1.Items.Add(new ItemViewModel() { Line4="Yellow",LineOne = ID.Element("title").Value, LineTwo = ID.Parent.Attribute("PID").Value + "    " + ID.Element("date").Value, LineThree = (string)ID.Attribute("TID") });
                        
                     }
                 }
